@@ -1,0 +1,42 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E4BOSS_Head
+{
+    public class SwampWave : MonoBehaviour
+    {
+		public float Distance;
+		public float StartDelay;
+		float movingStartTime;
+		Vector3 startPosition;
+		Vector3 targetPosition;
+		/// <summary>
+		/// At 0.5, t sweeps 0 to 1 in two seconds, so one full rise-and-sink cycle takes four
+		/// seconds.
+		/// </summary>
+		float speed = 0.5f;
+		void OnEnable()
+        {
+			startPosition = transform.position;
+			// The two-argument constructor sets z to 0.
+			targetPosition = new Vector3(transform.position.x, transform.position.y + Distance);
+			StartCoroutine(WaveDelay());
+		}
+		IEnumerator WaveDelay()
+		{
+			yield return new WaitForSeconds(StartDelay);
+			StartCoroutine(Wave());
+		}
+		IEnumerator Wave()
+		{
+			movingStartTime = Time.time;
+			while (true)
+			{
+				yield return new WaitForEndOfFrame();
+				var t = Mathf.PingPong((movingStartTime - Time.time) * speed, 1);
+				Vector3 currentPosition = Vector3.Lerp(startPosition, targetPosition, t);
+				transform.localPosition = currentPosition;
+			}
+		}
+	}
+}
