@@ -107,7 +107,7 @@ public class ScrollViewAutoScrollToFocused : MonoBehaviour
         // 0.5.
         var scrollProportion = (contentSize.y - targetY) / contentSize.y;
 
-        Assets.BelnoFen.Scripts.Global.Logger.Write(
+        Global.Logger.Write(
             $"TargetY: {targetY}. Content height: {contentSize.y}. Scroll proportion: {scrollProportion}",
             LogSeverity.Info);
 

@@ -1,16 +1,10 @@
 using Assets.BelnoFen.GameEngine.Common.Helpers;
-using Assets.BelnoFen.GameEngine.Common.Unity.Common;
 using Assets.BelnoFen.GameEngine.Common.Unity.MonoBehaviours;
-using Assets.BelnoFen.Scripts.Controllers.Game;
 using Assets.BelnoFen.Scripts.Controllers.Movements;
-using Assets.BelnoFen.Scripts.Controllers.Players;
-using Assets.BelnoFen.Scripts.Cursors;
 using Assets.BelnoFen.Scripts.Enums;
 using Assets.BelnoFen.Scripts.Interfaces;
-using Assets.BelnoFen.Scripts.Models.Mounts;
 using Assets.BelnoFen.Scripts.Models.Player;
 using Assets.BelnoFen.Scripts.SceneManagers;
-using Assets.BelnoFen.Scripts.Skills;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 
@@ -114,7 +108,7 @@ namespace Assets.BelnoFen.Scripts.UI
 			mount.GetComponent<Renderer>().sortingLayerName = playerModel.gameObject.GetComponent<Renderer>().sortingLayerName;
 
 
-			Camera.main.GetComponent<CameraMovementController>().Target = mount.transform;
+			UnityEngine.Camera.main.GetComponent<CameraMovementController>().Target = mount.transform;
 
 			GameSessionModel.PlayerModel.IsRidingMount = true;
 			SceneSingleton<WeaponManager>.Instance.SetMountWeapon();

@@ -2,7 +2,6 @@ using System;
 using Assets.BelnoFen.GameEngine.Common;
 using Assets.BelnoFen.GameEngine.Common.Logging;
 using Assets.BelnoFen.GameEngine.Common.Unity.MonoBehaviours;
-using Assets.BelnoFen.GameEngine.Common.Unity.UI;
 using Assets.BelnoFen.Scripts.Audio;
 using Assets.BelnoFen.Scripts.Enums;
 using Assets.BelnoFen.Scripts.Input;

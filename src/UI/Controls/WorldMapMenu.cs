@@ -1,4 +1,3 @@
-using Assets.BelnoFen.Scripts.UI.WorldMap;
 
 namespace Assets.BelnoFen.Scripts.UI.Controls
 {

@@ -1,0 +1,9 @@
+using Assets.BelnoFen.Scripts.DataObjects;
+
+namespace Assets.BelnoFen.Scripts.Interfaces
+{
+    public interface IFoodModel
+    {
+        FoodDataObject AbstractFoodDataObject { get; }
+    }
+}

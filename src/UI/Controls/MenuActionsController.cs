@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Assets.BelnoFen.Scripts.UI.Controls
+{
+    /// <summary>
+    /// Marks the root of a menu; its items find it among their parents.
+    /// </summary>
+    public class MenuActionsController : MonoBehaviour
+    {
+    }
+}
