@@ -409,7 +409,9 @@ namespace GameHost
             observer.IconHolder = Make("Icons", bossrush);
             var returnButton = MakeButton(bossrush, "Return", null, -200);
 
-            var view = Make("ScrollView", observer.IconHolder);
+            // The rows stay outside IconHolder, which the lock hides: locked, they show the
+            // locked icon and send the focus to Return.
+            var view = Make("ScrollView", bossrush);
             view.AddComponent<RectTransform>().sizeDelta = new Vector2(100, 80);
             var scrollRect = view.AddComponent<ScrollRect>();
             var content = Make("Content", view);
@@ -417,7 +419,7 @@ namespace GameHost
             scrollRect.content.sizeDelta = new Vector2(100, 160);
             view.AddComponent<ScrollViewAutoScrollToFocused>().VisibleRowsCount = 2;
 
-            var scrollbar = Make("Scrollbar", observer.IconHolder);
+            var scrollbar = Make("Scrollbar", bossrush);
             scrollRect.verticalScrollbar = scrollbar.AddComponent<Scrollbar>();
             scrollRect.verticalScrollbar.size = 0.5f;
             scrollRect.verticalScrollbar.value = 1;
@@ -434,9 +436,11 @@ namespace GameHost
                 var row = MakeButton(content, name, null, -40 * rows.Count).gameObject;
                 var holder = row.AddComponent<BossrushWeaponHolder>();
                 holder.RequirementWeapon = required;
-                var icon = Make("Icon", row);
-                holder.Icon = icon.AddComponent<Image>();
-                var atomicImage = icon.AddComponent<AtomicImage>();
+                holder.Icon = Make("Icon", row).AddComponent<Image>();
+                // The focus look is an image of its own, so it does not cover the lock icon.
+                var frame = Make("Frame", row);
+                frame.AddComponent<Image>();
+                var atomicImage = frame.AddComponent<AtomicImage>();
                 atomicImage.SpriteFocused = Art(name + "IconFocused");
                 atomicImage.SpriteUnfocused = Art(name + "Icon");
                 holder.Selector = Make("Selector", row).AddComponent<Image>();

@@ -76,6 +76,8 @@ public class ScrollViewAutoScrollToFocused : MonoBehaviour
 
     private IEnumerator ScrollToFocused()
     {
+        // The object that started this scroll: the focus may have left the view during the wait.
+        var focusedObject = this.lastFocusedObject;
         if (this.isFirstTimeScrolling)
         {
             this.isFirstTimeScrolling = false;
@@ -84,7 +86,6 @@ public class ScrollViewAutoScrollToFocused : MonoBehaviour
             yield return null; // wait one frame to let layout elements settle on their positions
         }
 
-        var focusedObject = this.lastFocusedObject;
         var viewportRect = this.CalculateViewport();
         var focusedRect = CalculateRectRelatedToParent(
             focusedObject.GetComponent<RectTransform>(),

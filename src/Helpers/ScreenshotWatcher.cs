@@ -32,7 +32,7 @@ namespace Assets.BelnoFen.Scripts.Helpers
                 {
                     this.isAwaitingScreenshot = true;
                     // destroy the previous screenshot message
-                    Destroy(SceneSingleton<ScreenshotCapturedMessage>.Instance);
+                    Destroy(SceneSingleton<ScreenshotCapturedMessage>.Instance.gameObject);
                 }
                 return;
             }

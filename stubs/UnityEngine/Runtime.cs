@@ -1,324 +1,248 @@
 // Stand-in for the game engine's API (headless): time, application, resources, input, logging,
 // random numbers and the yield instructions of coroutines.
-namespace UnityEngine
+namespace UnityEngine;
+
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+
+/// <summary>Fixed 0.02 s frames; no wall clock.</summary>
+public static class Time
 {
-    using System;
-    using System.Collections;
-    using System.Collections.Generic;
-    using System.IO;
-    using System.IO.Compression;
+    private const double Step = 0.02;
+    private static double real;
+    public static float timeScale { get; set; } = 1f;
+    public static float deltaTime { get; private set; } = (float)Step;
+    public static float fixedDeltaTime => (float)Step;
+    public static float time => (float)Now;
+    public static int frameCount { get; private set; }
+    public static float realtimeSinceStartup => (float)real;
+    internal static double Now { get; private set; }
 
-    /// <summary>Fixed 0.02 s frames; no wall clock.</summary>
-    public static class Time
+    internal static void Advance()
     {
-        private const double Step = 0.02;
-        private static double real;
+        frameCount++;
+        deltaTime = (float)(Step * timeScale);
+        Now += Step * timeScale;
+        real += Step;
+    }
 
-        public static float timeScale { get; set; } = 1f;
+    internal static void Reset()
+    {
+        timeScale = 1f;
+        deltaTime = (float)Step;
+        // frameCount keeps counting, as in a real process: the game keeps frame numbers in statics.
+        Now = 0;
+        real = 0;
+    }
+}
 
-        public static float deltaTime { get; private set; } = (float)Step;
+public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13 }
 
-        public static float fixedDeltaTime => (float)Step;
+public static class Application
+{
+    public static string loadedLevelName { get; internal set; } = string.Empty;
+    public static bool isEditor => false;
 
-        public static float time => (float)Now;
+    public static RuntimePlatform platform =>
+        OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer
+        : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer
+        : RuntimePlatform.LinuxPlayer;
 
-        public static int frameCount { get; private set; }
+    /// <summary>The folder that holds the game's Data folder: the working directory.</summary>
+    public static string dataPath => Directory.GetCurrentDirectory();
 
-        public static float realtimeSinceStartup => (float)real;
+    /// <summary>Loads the scene at the end of the frame.</summary>
+    public static void LoadLevel(string name) => Engine.PendingLoad = name;
 
-        internal static double Now { get; private set; }
-
-        internal static void Advance()
+    /// <summary>Writes a blank (black) PNG of the screen's size, 1280x720, at once.</summary>
+    public static void CaptureScreenshot(string filename)
+    {
+        const int W = 1280, H = 720;
+        var packed = new MemoryStream();
+        using (var z = new ZLibStream(packed, CompressionLevel.Optimal, true))
         {
-            frameCount++;
-            deltaTime = (float)(Step * timeScale);
-            Now += Step * timeScale;
-            real += Step;
+            z.Write(new byte[(W * 3 + 1) * H]); // each row: filter 0, then black RGB pixels
         }
 
-        internal static void Reset()
-        {
-            timeScale = 1f;
-            deltaTime = (float)Step;
-            frameCount = 0;
-            Now = 0;
-            real = 0;
-        }
+        var png = new MemoryStream();
+        png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+        Chunk(png, "IHDR", new byte[] { 0, 0, W >> 8, W & 255, 0, 0, H >> 8, H & 255, 8, 2, 0, 0, 0 });
+        Chunk(png, "IDAT", packed.ToArray());
+        Chunk(png, "IEND", new byte[0]);
+        File.WriteAllBytes(filename, png.ToArray());
     }
 
-    public enum RuntimePlatform
+    /// <summary>Length, type, data, and the CRC-32 of type and data.</summary>
+    private static void Chunk(Stream s, string type, byte[] data)
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        LinuxPlayer = 13,
-    }
-
-    public static class Application
-    {
-        public static string loadedLevelName { get; internal set; } = string.Empty;
-
-        public static bool isEditor => false;
-
-        public static RuntimePlatform platform =>
-            OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer
-            : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer
-            : RuntimePlatform.LinuxPlayer;
-
-        /// <summary>The folder that holds the game's Data folder: the working directory.</summary>
-        public static string dataPath => Directory.GetCurrentDirectory();
-
-        /// <summary>Loads the scene at the end of the frame.</summary>
-        public static void LoadLevel(string name) => Engine.PendingLoad = name;
-
-        /// <summary>Writes a blank (black) PNG of the screen's size, 1280x720.</summary>
-        public static void CaptureScreenshot(string filename)
+        byte[] body = Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
+        uint crc = 0xFFFFFFFF;
+        foreach (byte b in body)
         {
-            const int W = 1280, H = 720;
-            var raw = new byte[(W * 3 + 1) * H];
-            var packed = new MemoryStream();
-            using (var z = new ZLibStream(packed, CompressionLevel.Optimal, true))
-            {
-                z.Write(raw, 0, raw.Length);
-            }
-
-            var png = new MemoryStream();
-            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
-            var header = new byte[13];
-            WriteInt(header, 0, W);
-            WriteInt(header, 4, H);
-            header[8] = 8; // bit depth
-            header[9] = 2; // RGB
-            Chunk(png, "IHDR", header);
-            Chunk(png, "IDAT", packed.ToArray());
-            Chunk(png, "IEND", new byte[0]);
-            File.WriteAllBytes(filename, png.ToArray());
+            crc ^= b;
+            for (int k = 0; k < 8; k++)
+                crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
         }
 
-        private static void WriteInt(byte[] b, int at, uint v)
+        s.Write(BigEndian((uint)data.Length));
+        s.Write(body);
+        s.Write(BigEndian(~crc));
+    }
+
+    private static byte[] BigEndian(uint v) => new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v };
+}
+
+/// <summary>Serves what the host registered; an unregistered asset is a blank placeholder.</summary>
+public static class Resources
+{
+    public static T Load<T>(string path) where T : Object
+    {
+        for (int i = Engine.Assets.Count - 1; i >= 0; i--)
         {
-            b[at] = (byte)(v >> 24);
-            b[at + 1] = (byte)(v >> 16);
-            b[at + 2] = (byte)(v >> 8);
-            b[at + 3] = (byte)v;
+            if (Engine.Assets[i].Key != path)
+                continue;
+
+            Object asset = Engine.Assets[i].Value;
+            return asset as T ?? (asset is GameObject go && typeof(Component).IsAssignableFrom(typeof(T)) ? go.GetComponent<T>() : null);
         }
 
-        private static void WriteInt(byte[] b, int at, int v) => WriteInt(b, at, (uint)v);
+        Type type = typeof(T);
+        if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type == typeof(Object))
+            return null;
 
-        private static void Chunk(Stream s, string type, byte[] data)
+        if (!Engine.Placeholders.TryGetValue((type, path), out Object placeholder))
         {
-            var buf = new byte[12 + data.Length];
-            WriteInt(buf, 0, data.Length);
-            for (int i = 0; i < 4; i++)
-            {
-                buf[4 + i] = (byte)type[i];
-            }
-
-            Array.Copy(data, 0, buf, 8, data.Length);
-            uint crc = 0xFFFFFFFF;
-            for (int i = 4; i < 8 + data.Length; i++)
-            {
-                crc ^= buf[i];
-                for (int k = 0; k < 8; k++)
-                {
-                    crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
-                }
-            }
-
-            WriteInt(buf, 8 + data.Length, ~crc);
-            s.Write(buf, 0, buf.Length);
-        }
-    }
-
-    /// <summary>Serves what the host registered; an unregistered asset is a blank placeholder.</summary>
-    public static class Resources
-    {
-        public static T Load<T>(string path) where T : Object
-        {
-            for (int i = Engine.Assets.Count - 1; i >= 0; i--)
-            {
-                if (Engine.Assets[i].Key != path)
-                {
-                    continue;
-                }
-
-                Object asset = Engine.Assets[i].Value;
-                return asset as T ?? (asset is GameObject go && typeof(Component).IsAssignableFrom(typeof(T)) ? go.GetComponent<T>() : null);
-            }
-
-            Type type = typeof(T);
-            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type == typeof(Object))
-            {
-                return null;
-            }
-
-            if (!Engine.Placeholders.TryGetValue((type, path), out Object placeholder))
-            {
-                placeholder = (Object)Activator.CreateInstance(type, true);
-                placeholder.name = path.Substring(path.LastIndexOf('/') + 1);
-                Engine.Placeholders[(type, path)] = placeholder;
-            }
-
-            return (T)placeholder;
+            placeholder = (Object)Activator.CreateInstance(type, true);
+            placeholder.name = path.Substring(path.LastIndexOf('/') + 1);
+            Engine.Placeholders[(type, path)] = placeholder;
         }
 
-        /// <summary>The registered assets under the folder (for a component type: the prefabs' components).</summary>
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            string prefix = path.TrimEnd('/') + "/";
-            var found = new List<T>();
-            foreach (var pair in Engine.Assets)
-            {
-                if (!pair.Key.StartsWith(prefix, StringComparison.Ordinal))
-                {
-                    continue;
-                }
-
-                T item = pair.Value as T ?? (pair.Value is GameObject go ? go.GetComponent<T>() : null);
-                if (item != null)
-                {
-                    found.Add(item);
-                }
-            }
-
-            return found.ToArray();
-        }
+        return (T)placeholder;
     }
 
-    public enum KeyCode
+    /// <summary>The registered assets under the folder (for a component type: the prefabs' components).</summary>
+    public static T[] LoadAll<T>(string path) where T : Object
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-    }
-
-    /// <summary>Keys that the host presses and releases; a change shows at the next frame.</summary>
-    public static class Input
-    {
-        private static readonly HashSet<KeyCode> Held = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> Down = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> Up = new HashSet<KeyCode>();
-        private static readonly List<KeyValuePair<KeyCode, bool>> Pending = new List<KeyValuePair<KeyCode, bool>>();
-
-        public static bool GetKey(KeyCode key) => Held.Contains(key);
-
-        public static bool GetKeyDown(KeyCode key) => Down.Contains(key);
-
-        public static bool GetKeyUp(KeyCode key) => Up.Contains(key);
-
-        /// <summary>Host only: the key goes down at the next Step.</summary>
-        public static void Press(KeyCode key) => Pending.Add(new KeyValuePair<KeyCode, bool>(key, true));
-
-        /// <summary>Host only: the key goes up at the next Step.</summary>
-        public static void Release(KeyCode key) => Pending.Add(new KeyValuePair<KeyCode, bool>(key, false));
-
-        internal static void NextFrame()
+        string prefix = path.TrimEnd('/') + "/";
+        var found = new List<T>();
+        foreach (var pair in Engine.Assets)
         {
-            Down.Clear();
-            Up.Clear();
-            foreach (var change in Pending)
-            {
-                if (change.Value ? Held.Add(change.Key) : Held.Remove(change.Key))
-                {
-                    (change.Value ? Down : Up).Add(change.Key);
-                }
-            }
+            if (!pair.Key.StartsWith(prefix, StringComparison.Ordinal))
+                continue;
 
-            Pending.Clear();
+            T item = pair.Value as T ?? (pair.Value is GameObject go ? go.GetComponent<T>() : null);
+            if (item != null)
+                found.Add(item);
         }
 
-        internal static void Clear()
+        return found.ToArray();
+    }
+}
+
+public enum KeyCode
+{
+    None = 0, Return = 13, Escape = 27, Space = 32,
+    A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+    UpArrow = 273, DownArrow, RightArrow, LeftArrow, F12 = 293,
+}
+
+/// <summary>Keys that the host presses and releases; a change shows at the next frame.</summary>
+public static class Input
+{
+    private static readonly HashSet<KeyCode> Held = new();
+    private static readonly HashSet<KeyCode> Down = new();
+    private static readonly HashSet<KeyCode> Up = new();
+    private static readonly List<KeyValuePair<KeyCode, bool>> Pending = new();
+    public static bool GetKey(KeyCode key) => Held.Contains(key);
+    public static bool GetKeyDown(KeyCode key) => Down.Contains(key);
+    public static bool GetKeyUp(KeyCode key) => Up.Contains(key);
+
+    /// <summary>Host only: the key goes down at the next Step.</summary>
+    public static void Press(KeyCode key) => Pending.Add(new KeyValuePair<KeyCode, bool>(key, true));
+
+    /// <summary>Host only: the key goes up at the next Step.</summary>
+    public static void Release(KeyCode key) => Pending.Add(new KeyValuePair<KeyCode, bool>(key, false));
+
+    internal static void NextFrame()
+    {
+        Down.Clear();
+        Up.Clear();
+        foreach (var change in Pending)
         {
-            Held.Clear();
-            Down.Clear();
-            Up.Clear();
-            Pending.Clear();
-        }
-    }
-
-    public static class Debug
-    {
-        public static void Log(object message) => Host.Print(Convert.ToString(message));
-
-        public static void Log(object message, Object context) => Log(message);
-
-        public static void LogWarning(object message) => Host.Print("WARNING: " + message);
-
-        public static void LogWarning(object message, Object context) => LogWarning(message);
-
-        public static void LogError(object message) => Host.Print("ERROR: " + message);
-
-        public static void LogError(object message, Object context) => LogError(message);
-
-        /// <summary>Pauses the editor; headless it only prints.</summary>
-        public static void Break() => Host.Print("Debug.Break");
-    }
-
-    /// <summary>Deterministic: seed 0 after Host.Reset.</summary>
-    public static class Random
-    {
-        private static System.Random generator = new System.Random(0);
-
-        public static void InitState(int seed) => generator = new System.Random(seed);
-
-        /// <summary>An integer from min up to but not including max.</summary>
-        public static int Range(int min, int max) => max <= min ? min : generator.Next(min, max);
-
-        public static float Range(float min, float max) => min + (float)generator.NextDouble() * (max - min);
-    }
-
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        public WaitForSeconds(float seconds)
-        {
-            this.Seconds = seconds;
+            if (change.Value ? Held.Add(change.Key) : Held.Remove(change.Key))
+                (change.Value ? Down : Up).Add(change.Key);
         }
 
-        internal float Seconds { get; }
+        Pending.Clear();
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    internal static void Clear()
     {
+        Held.Clear();
+        Down.Clear();
+        Up.Clear();
+        Pending.Clear();
     }
+}
 
-    /// <summary>A wait that lasts while keepWaiting is true.</summary>
-    public abstract class CustomYieldInstruction : IEnumerator
+public static class Debug
+{
+    public static void Log(object message) => Host.Print(Convert.ToString(message));
+    public static void LogWarning(object message) => Host.Print("WARNING: " + message);
+    public static void LogError(object message) => Host.Print("ERROR: " + message);
+    public static void LogError(object message, Object context) => LogError(message);
+
+    /// <summary>Pauses the editor; headless it only prints.</summary>
+    public static void Break() => Host.Print("Debug.Break");
+}
+
+/// <summary>Deterministic: seed 0 after Host.Reset.</summary>
+public static class Random
+{
+    private static System.Random generator = new System.Random(0);
+    public static void InitState(int seed) => generator = new System.Random(seed);
+
+    /// <summary>An integer from min up to but not including max.</summary>
+    public static int Range(int min, int max) => max <= min ? min : generator.Next(min, max);
+    public static float Range(float min, float max) => min + (float)generator.NextDouble() * (max - min);
+}
+
+public class YieldInstruction { }
+
+public sealed class WaitForSeconds : YieldInstruction
+{
+    public WaitForSeconds(float seconds)
     {
-        public abstract bool keepWaiting { get; }
-
-        public object Current => null;
-
-        public bool MoveNext() => this.keepWaiting;
-
-        public void Reset()
-        {
-        }
+        this.Seconds = seconds;
     }
 
-    /// <summary>A running routine; yielding it waits until it has finished.</summary>
-    public sealed class Coroutine : YieldInstruction
-    {
-        internal MonoBehaviour Owner;
-        internal IEnumerator Body;
-        internal bool Done;
-        internal object Wait;
-        internal int Frame;
-        internal double Until;
-        internal readonly List<Coroutine> Waiters = new List<Coroutine>();
-    }
+    internal float Seconds { get; }
+}
+
+public sealed class WaitForEndOfFrame : YieldInstruction { }
+
+/// <summary>A wait that lasts while keepWaiting is true.</summary>
+public abstract class CustomYieldInstruction : IEnumerator
+{
+    public abstract bool keepWaiting { get; }
+    public object Current => null;
+    public bool MoveNext() => this.keepWaiting;
+    public void Reset() { }
+}
+
+/// <summary>A running routine; yielding it waits until it has finished.</summary>
+public sealed class Coroutine : YieldInstruction
+{
+    internal MonoBehaviour Owner;
+    internal IEnumerator Body;
+    internal bool Done;
+    internal object Wait;
+    internal int Frame;
+    internal double Until;
+    internal readonly List<Coroutine> Waiters = new();
 }

@@ -207,6 +207,7 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E1BOSS_LavaDragon
         {
             // Subscribes to the level's boss-hit event so that the eyes react to damage.
             SceneSingleton<BossLevelManager>.Instance.BossHit += this.OnDamaged;
+            SceneSingleton<BossLevelManager>.Instance.BossObjects = new System.Collections.Generic.List<GameObject> { this.gameObject };
 
             this.animator = this.GetComponent<Animator>();
             this.StartCoroutine(this.AttackCoroutine());

@@ -169,7 +169,7 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E4BOSS_Head
 
             if (Vector3.Distance(transform.position, this.attackTargetPosition) > 0)
                 transform.position = Vector3.MoveTowards(transform.position, this.attackTargetPosition, speed);
-            else animator.SetBool("OpenMouth", false);
+            else { animator.SetBool("OpenMouth", false); this.AttackIsCompleted(); }
 
         }
         private void Attacking()
