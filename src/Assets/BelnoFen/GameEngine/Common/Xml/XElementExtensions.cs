@@ -11,11 +11,6 @@ namespace Assets.BelnoFen.GameEngine.Common.Xml
         /// </summary>
         public static int ToInt32(this XElement element)
         {
-            if (element == null)
-            {
-                throw new System.ArgumentNullException(nameof(element));
-            }
-
             return int.Parse(element.Value, NumberStyles.Integer, CultureInfo.InvariantCulture);
         }
     }
