@@ -119,14 +119,18 @@ public class ScrollViewAutoScrollToFocused : MonoBehaviour
     private void Update()
     {
         var focusedObject = SceneSingleton<FocusManager>.Instance.SelectedObject;
-        // Only a change of focus triggers scrolling; a null selection would throw on the next
-        // transform access.
+        // Only a change of focus triggers scrolling; a null selection has nothing to scroll to.
         if (focusedObject == this.lastFocusedObject)
         {
             return;
         }
 
         this.lastFocusedObject = focusedObject;
+
+        if (focusedObject == null)
+        {
+            return;
+        }
 
         var scrollViewAutoScrollToFocused = focusedObject.transform
             .FindParentComponentRecursive<ScrollViewAutoScrollToFocused>();

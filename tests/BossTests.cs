@@ -177,6 +177,13 @@ namespace GameTests
             Assert.Equal(12, fish.position.y);
             var aim = (Player.transform.position - fish.position).normalized * 35;
             Assert.True((Vector2)aim == Find("CannonBall(Clone)").GetComponent<Rigidbody2D>().velocity);
+
+            // After a fast pass the fish glides to the edge and waits there before the next pass.
+            RunUntil(() => Find("Fan") != null);
+            RunUntil(() => Find("Fan") == null);
+            var edge = fish.position.x < 28 ? 2 : 56;
+            Run(1.9f);
+            Assert.Equal(edge, fish.position.x);
         }
 
         [Fact]
@@ -240,6 +247,8 @@ namespace GameTests
                     var frames = 0;
                     for (; move.MovementRevers; frames++, Run(0.02f))
                     {
+                        // The tail is back down before the reversal ends.
+                        Assert.True(frames != 240 || tail.position.y == 0, tail.position.ToString());
                     }
 
                     Assert.InRange(frames, 245, 255);
@@ -276,11 +285,11 @@ namespace GameTests
                 (wind, reversed) = (Find("Wind") != null, move.MovementRevers);
                 if (kind != ' ')
                 {
-                    // A blow takes 8 s, a hypno 5.5 s; a tail attack is seen by the 10.5 s it takes.
+                    // A blow takes 8 s, a hypno 6.5 s; a tail attack is seen by the 10.5 s it takes.
                     var at = Time.time - (kind == 'B' ? 2 : 1.5f);
                     var gap = at - start - took;
                     seq += (Math.Abs(gap) < 0.1f ? string.Empty : Math.Abs(gap - 10.5f) < 0.1f ? "T" : "?") + kind;
-                    (start, took) = (at, kind == 'B' ? 8 : 5.5f);
+                    (start, took) = (at, kind == 'B' ? 8 : 6.5f);
                 }
             }
 
@@ -329,6 +338,7 @@ namespace GameTests
 
             Assert.True(seq.Length > 25 && seq[0] == 'I' && "IBLW".All(seq.Contains), seq);
             Assert.DoesNotMatch("BB|LL|WW|II", seq);
+            Assert.Equal(waves.position.x - 10, Find("Wave1").transform.position.x);
         }
     }
 }

@@ -110,7 +110,7 @@ namespace GameTests
             Assert.True(sprite.enabled);
             Do("touch Enemy");
             Assert.Equal(90, Player.DataObject.Health);
-            Do("wait 0.1", "touch Enemy");
+            Do("wait 1.6", "touch Enemy");
             Assert.Equal(80, Player.DataObject.Health);
         }
 
@@ -128,6 +128,8 @@ namespace GameTests
             Assert.Equal(5, GameSessionModel.TempGems);
             Do("wait 1.8");
             Assert.Equal(2, CountPrinted("scene: Level1"));
+            Assert.Equal(1, CountPrinted("Player dead"));
+            Assert.False(Printed("Ignoring switching scene"));
             Assert.Equal(0, GameSessionModel.TempGems);
             Assert.NotSame(dead, Player);
             Assert.False(Player.DataObject.IsDead);
@@ -239,7 +241,7 @@ namespace GameTests
 
             GameSessionModel.TempGems = 10;
             SaveGameDataContainer.Gems = 10;
-            Do("touch Slot1");
+            Do("touch Slot1", "leave Slot1", "touch Slot1");
             Assert.Equal(10 - slots[0].Item.Price, GameSessionModel.TempGems);
             Assert.Equal(10, SaveGameDataContainer.Gems);
 

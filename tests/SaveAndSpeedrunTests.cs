@@ -49,6 +49,12 @@ namespace GameTests
             Assert.Equal(new Dictionary<string, int> { ["Axe"] = 1 }, SaveGameDataContainer.Weapons);
             Assert.Equal(new Dictionary<string, int> { ["Dino"] = 2 }, SaveGameDataContainer.Mounts);
             Assert.Equal(5, SaveGameDataContainer.Gems);
+
+            // A save whose write fails keeps the slot's file as it was.
+            var saved = File.ReadAllText(SavePath);
+            Directory.CreateDirectory(SavePath + ".temp");
+            Assert.ThrowsAny<Exception>(SaveGameUtility.Save);
+            Assert.Equal(saved, File.ReadAllText(SavePath));
         }
 
         [Fact]
@@ -109,6 +115,12 @@ namespace GameTests
             Assert.Equal("01:25.500", Text("SpeedrunRecord"));
             Assert.Equal(TimeSpan.FromSeconds(50), SaveGameDataContainer.BossrushRecords["Axe"]);
             Assert.Equal(TimeSpan.FromSeconds(65), SaveGameDataContainer.BossrushRecords["Stone"]);
+
+            // Records whose write fails keep the file as it was.
+            var saved = File.ReadAllText("UserData/Saves/records.rcd");
+            Directory.CreateDirectory("UserData/Saves/records.rcd.temp");
+            Assert.ThrowsAny<Exception>(() => SaveGameUtility.SaveSpeedrunRecord(TimeSpan.FromSeconds(80)));
+            Assert.Equal(saved, File.ReadAllText("UserData/Saves/records.rcd"));
         }
 
         [Fact]

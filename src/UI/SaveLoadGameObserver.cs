@@ -98,11 +98,11 @@ namespace Assets.BelnoFen.Scripts.UI
 			var directory = Path.GetDirectoryName(path);
 			FileHelper.CreateDirectoryIfNotExists(directory);
 
-			// Writing goes to a .temp file that is then moved onto the real path.
-			FileHelper.DeleteFileIfExists(path); //because if we rewrite the existing file, we can't use it as source location in the next line
-
+			// Writing goes to a .temp file that is then moved onto the real path, so a failed write
+			// leaves the existing file as it was.
 			var backupPath = path + ".temp";
 			doc.Save(backupPath);
+			FileHelper.DeleteFileIfExists(path);
 			FileHelper.MoveFile(backupPath, path, true);
 		}
 
@@ -125,10 +125,9 @@ namespace Assets.BelnoFen.Scripts.UI
 			var directory = Path.GetDirectoryName(gameModsDataPath);
 			FileHelper.CreateDirectoryIfNotExists(directory);
 
-			FileHelper.DeleteFileIfExists(gameModsDataPath);
-
 			var backupPath = gameModsDataPath + ".temp";
 			doc.Save(backupPath);
+			FileHelper.DeleteFileIfExists(gameModsDataPath);
 			FileHelper.MoveFile(backupPath, gameModsDataPath, true);
 		}
 	}

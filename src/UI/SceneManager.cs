@@ -43,8 +43,11 @@ namespace Assets.BelnoFen.Scripts.UI
 
             EnsureSceneObjectExists();
 
-            var component = sceneObject.GetComponent<SceneChangeFadeEffect>()
-                     ?? sceneObject.AddComponent<SceneChangeFadeEffect>();
+            var component = sceneObject.GetComponent<SceneChangeFadeEffect>();
+            if (component == null)
+            {
+                component = sceneObject.AddComponent<SceneChangeFadeEffect>();
+            }
 
             if (name == "Intro")
             {
@@ -92,8 +95,11 @@ namespace Assets.BelnoFen.Scripts.UI
             
             EnsureSceneObjectExists();
             
-            var component = sceneObject.GetComponent<SceneChangeFadeEffect>()
-                            ?? sceneObject.AddComponent<SceneChangeFadeEffect>();
+            var component = sceneObject.GetComponent<SceneChangeFadeEffect>();
+            if (component == null)
+            {
+                component = sceneObject.AddComponent<SceneChangeFadeEffect>();
+            }
 
             if (Application.loadedLevelName == "Intro")
             {

@@ -259,6 +259,7 @@ public class MonoBehaviour : Behaviour
     internal bool started;
     public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
     public void StopAllCoroutines() => Engine.StopCoroutines(this);
+    public void StopCoroutine(Coroutine routine) => routine.Done = true;
 
     /// <summary>Calls the method of that name after time seconds, then every repeatRate seconds (game time).</summary>
     public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddTimer(this, methodName, time, repeatRate);

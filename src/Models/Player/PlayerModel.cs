@@ -49,6 +49,10 @@ namespace Assets.BelnoFen.Scripts.Models.Player
 
         private int lastCollidedObjectLayer;
 
+        private Coroutine deathCoroutine;
+
+        private Coroutine immortalityCoroutine;
+
         private PlayerMovementController movementController;
 
         private GameObject onPlatform;
@@ -193,7 +197,13 @@ namespace Assets.BelnoFen.Scripts.Models.Player
 
         public void Immortality()
         {
-            StartCoroutine(ImmortalityCoroutin(1.5f));
+            // A newer hit restarts the timer, so an older one cannot end the immunity early.
+            if (immortalityCoroutine != null)
+            {
+                StopCoroutine(immortalityCoroutine);
+            }
+
+            immortalityCoroutine = StartCoroutine(ImmortalityCoroutin(1.5f));
         }
 
         public IEnumerator ImmortalityCoroutin(float timer)
@@ -209,7 +219,7 @@ namespace Assets.BelnoFen.Scripts.Models.Player
         public virtual void Respawn()
         {
             // Update calls this every frame, so this guard keeps the death sequence idle until the
-            // player is dead.
+            // player is dead; the death itself is reported once.
             if (!AbstractCharacterPlayerModel.IsDead)
             {
                 return;
@@ -233,12 +243,16 @@ namespace Assets.BelnoFen.Scripts.Models.Player
                 }
             }
 
+            if (deathCoroutine != null)
+            {
+                return;
+            }
+
             Global.Logger.Write("Player dead. Reloading current level: Map.", LogSeverity.Info);
             BaseMusicManager<DinocideMusicManager>.Instance.PlayMusicById(MusicId.Defeat, false);
 
-            // Runs every frame while dead, so the music call and the coroutine are started again
-            // each frame; each coroutine reports the death after 3 s.
-            StartCoroutine(OnDeathCoroutine());
+            // Reports the death after 3 s.
+            deathCoroutine = StartCoroutine(OnDeathCoroutine());
         }
 
         public void Starve()

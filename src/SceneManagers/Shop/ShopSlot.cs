@@ -16,6 +16,7 @@ namespace Assets.BelnoFen.Scripts.SceneManagers.Shop
     {
         public Text PriceText;
 
+        private bool isItemBought;
         private bool isItemDestroyed;
         private ShopLevelManager.ShopItem item;
         private GameObject itemInstance;
@@ -43,9 +44,9 @@ namespace Assets.BelnoFen.Scripts.SceneManagers.Shop
 
         public void OnTriggerEnter2D(Collider2D collision)
         {
-            // After pickup the item instance is destroyed, and Unity's null check on it then turns
-            // true.
-            if (this.itemInstance == null)
+            // A paid item is not sold again; after pickup the item instance is destroyed, and
+            // Unity's null check on it then turns true.
+            if (this.itemInstance == null || this.isItemBought)
             {
                 // already bought, skipping
                 return;
@@ -79,6 +80,7 @@ namespace Assets.BelnoFen.Scripts.SceneManagers.Shop
                     SaveGameDataContainer.Gems -= price;
                 }
 
+                this.isItemBought = true;
                 SaveGameUtility.Save();
                 // Turning the colliders on lets the player pick the bought item up through its own
                 // collider logic.

@@ -145,7 +145,7 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E2BOSS_FIsh
                 // resumes here; the other passes wait for SetSpawnPosition or MoveDelay.
                 this.MoveToSpawnPosition(this.spawnPosition);
 
-                if (this.attackType == AttackType.Fast)
+                if (this.speed == this.fastSwimSpeed)
                 {
                     this.canMove = true;
                 }

@@ -47,6 +47,7 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E3BOSS_Snake
         private PlayerModel player;
         private Rigidbody2D playeRigidbody2D;
         private bool taleAim;
+        private Vector3 taleTarget;
         private int currentAttack;
         private bool canAttack = true;
 
@@ -148,7 +149,9 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E3BOSS_Snake
 
         private IEnumerator MoveTaleToPosition(Vector3 target)
         {
-            while (Vector3.Distance(Tale.transform.position, target) > 0)
+            // A newer move of the tail ends this one, so the two never pull against each other.
+            this.taleTarget = target;
+            while (this.taleTarget == target && Vector3.Distance(Tale.transform.position, target) > 0)
             {
                 yield return new WaitForEndOfFrame();
                 this.Tale.transform.position = Vector3.MoveTowards(this.Tale.transform.position, target, this.bossMovingSpeed);
@@ -247,8 +250,7 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E3BOSS_Snake
             yield return new WaitForSeconds(this.maxHypnoTime);
             playerMovementController.MovementRevers = false;
             this.animator.SetBool("Hypno", false);
-            // Reversal ends at 6.5 seconds while the next attack is picked at 1 + 2 + 2.5 = 5.5
-            // seconds, so the next attack starts with controls still reversed for a second.
+            // Reversal ends at 6.5 seconds, when the next attack is picked (1 + 2 + 3.5).
             this.Tongue.SetActive(true);
         }
 
@@ -266,7 +268,7 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E3BOSS_Snake
                 snakeMovementController.Awaked = true;
             }
             StartCoroutine(this.MoveTaleToPosition(this.taleDownPosition));
-            FinishAttack(2.5f);
+            FinishAttack(3.5f);
         }
 
         public void TaleAttack()

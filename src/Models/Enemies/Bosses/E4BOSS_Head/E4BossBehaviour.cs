@@ -262,6 +262,7 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E4BOSS_Head
         private void MoveToBasePosition()
         {
             if (this.readyForAttack || this.attacking) return;
+            SelectClosestBasePosition();
             transform.position = Vector3.MoveTowards(transform.position, this.basePosition, speed);
             // Called every frame while returning; it goes through only once a side is reached
             // exactly.

@@ -17,10 +17,16 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E4BOSS_Head
 		float speed = 0.5f;
 		void OnEnable()
         {
-			startPosition = transform.position;
+			// Local positions, so the wave moves with its container.
+			startPosition = transform.localPosition;
 			// The two-argument constructor sets z to 0.
-			targetPosition = new Vector3(transform.position.x, transform.position.y + Distance);
+			targetPosition = new Vector3(transform.localPosition.x, transform.localPosition.y + Distance);
 			StartCoroutine(WaveDelay());
+		}
+		void OnDisable()
+		{
+			// Back to the base, so the next OnEnable starts from it and not from a raised position.
+			transform.localPosition = startPosition;
 		}
 		IEnumerator WaveDelay()
 		{
