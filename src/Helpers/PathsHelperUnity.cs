@@ -1,5 +1,4 @@
 using UnityEngine;
-using PlatformRuntime = UnityEngine.RuntimePlatform;
 
 namespace Assets.BelnoFen.Scripts.Helpers
 {
@@ -15,17 +14,17 @@ namespace Assets.BelnoFen.Scripts.Helpers
         {
             switch (Application.platform)
             {
-                case PlatformRuntime.OSXEditor:
-                case PlatformRuntime.OSXPlayer:
+                case RuntimePlatform.OSXEditor:
+                case RuntimePlatform.OSXPlayer:
                     // On macOS the data sits under the application's data path rather than the
                     // working directory.
                     return Application.dataPath;
 
-                case PlatformRuntime.WindowsPlayer:
-                case PlatformRuntime.WindowsEditor:
+                case RuntimePlatform.WindowsPlayer:
+                case RuntimePlatform.WindowsEditor:
                     return PathHelper.CurrentDirectory;
 
-                case PlatformRuntime.LinuxPlayer:
+                case RuntimePlatform.LinuxPlayer:
                     return PathHelper.CurrentDirectory;
                 
                 default:
