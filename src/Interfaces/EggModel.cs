@@ -41,7 +41,7 @@ namespace Assets.BelnoFen.Scripts.Interfaces
             MountModel oldMount = GameSessionModel.MountModel;
 
             // The mount's OnEnable makes it the session's mount as it is created.
-            GameObject mount = (GameObject)Instantiate(MountPrefab, toucher.transform.position, Quaternion.identity);
+            GameObject mount = Instantiate(MountPrefab, toucher.transform.position, Quaternion.identity);
             mount.transform.SetParent(toucher.transform.parent);
             mount.layer = toucher.gameObject.layer;
 

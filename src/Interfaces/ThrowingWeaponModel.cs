@@ -27,7 +27,7 @@ namespace Assets.BelnoFen.Scripts.Interfaces
             owner.Energy -= AbstractWeaponDataObject.EnergyCost;
             nextFireTime = Time.time + Cooldown;
 
-            WeaponProjectile projectile = (WeaponProjectile)Instantiate(ProjectilePrefab, ownerObject.transform.position, Quaternion.identity);
+            WeaponProjectile projectile = Instantiate(ProjectilePrefab, ownerObject.transform.position, Quaternion.identity);
             projectile.GetComponent<Rigidbody2D>().velocity = (isFacingRight ? Vector2.right : -Vector2.right) * ProjectileSpeed;
 
             return true;

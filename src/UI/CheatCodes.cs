@@ -177,7 +177,7 @@ namespace Assets.BelnoFen.Scripts.UI
 			GameObject obj = Weapons[(int)weapon].gameObject;
 			// The copy is created at (-100, -100), away from the play area, and then handed to
 			// CollectWeapon.
-			GameObject prefab = Instantiate(obj, new Vector3(-100.0f, -100.0f), Quaternion.identity) as GameObject;
+			GameObject prefab = Instantiate(obj, new Vector3(-100.0f, -100.0f), Quaternion.identity);
 
 			if (!prefab)
 			{

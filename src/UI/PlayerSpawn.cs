@@ -101,7 +101,7 @@ namespace Assets.BelnoFen.Scripts.UI
 		{
 			playerModel.gameObject.SetActive(false);
 
-			GameObject mount = Instantiate(GameSessionModel.SpawnMount, playerModel.gameObject.transform.position, Quaternion.identity) as GameObject;
+			GameObject mount = Instantiate(GameSessionModel.SpawnMount, playerModel.gameObject.transform.position, Quaternion.identity);
 
 			mount.transform.SetParent(this.transform);
 			mount.layer = playerModel.gameObject.layer;

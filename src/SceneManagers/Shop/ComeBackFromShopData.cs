@@ -37,7 +37,7 @@ namespace Assets.BelnoFen.Scripts.SceneManagers.Shop
         private void SaveData(bool savePosition)
         {
             // A mounted player saves the mount's data in place of the player's.
-            var model = GameSessionModel.MountModel ?? (PlayerModel)GameSessionModel.PlayerModel;
+            var model = GameSessionModel.MountModel ?? GameSessionModel.PlayerModel;
 
             this.DataObjectToRestore = model.DataObject;
 

@@ -72,7 +72,7 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E1BOSS_LavaDragon
             var targetPositionSky = position;
             targetPositionSky.x += direction.x * LavaDragonBehaviour.WorldSize;
 
-            var fireball = (BossFireball)Object.Instantiate(
+            var fireball = Object.Instantiate(
                 this.PrefabFireball,
                 position,
                 Quaternion.Euler(0, 0, 90));

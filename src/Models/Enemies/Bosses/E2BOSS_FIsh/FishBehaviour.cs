@@ -113,7 +113,7 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E2BOSS_FIsh
 
                 var playerPosition = player.transform.position;
 
-                var cannonBall = Instantiate(this.CannonBall, cannon.transform.position, Quaternion.identity) as GameObject;
+                var cannonBall = Instantiate(this.CannonBall, cannon.transform.position, Quaternion.identity);
                 AudioSystem.PlaySound(SoundAction.a_rocket_explode_01);
                 var rigidbody2D = cannonBall.GetComponent<Rigidbody2D>();
                 // Aims from the fish's body, not from the cannon, so all balls fly in parallel.

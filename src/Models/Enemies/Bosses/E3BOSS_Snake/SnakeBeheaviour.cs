@@ -123,11 +123,11 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E3BOSS_Snake
                     this.BlowAttack();
                     break;
 
-                case (int)(AttackTypes.Hypno):
+                case (int)AttackTypes.Hypno:
                     this.HypnoAttack();
                     break;
 
-                case (int)(AttackTypes.Tale):
+                case (int)AttackTypes.Tale:
                     this.TaleAttack();
                     break;
             }
@@ -209,7 +209,7 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E3BOSS_Snake
             for (int i = 0; i < this.projectilesCount; i++)
             {
                 yield return new WaitForSeconds(1f);
-                var projectile = Instantiate(this.PoisonProjectile, this.ProjectileSpawn.transform.position, Quaternion.identity) as GameObject;
+                var projectile = Instantiate(this.PoisonProjectile, this.ProjectileSpawn.transform.position, Quaternion.identity);
                 AudioSystem.PlaySound(SoundAction.a_rocket_explode_01);
                 var rigidbody2D = projectile.GetComponent<Rigidbody2D>();
                 // Shots always fly left at 35 units per second.
@@ -262,7 +262,7 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E3BOSS_Snake
             for (int i = 0; i < this.snakesCount; i++)
             {
                 yield return new WaitForSeconds(2f);
-                var snake = Instantiate(this.Snake, this.SnakesSpawn.transform.position, Quaternion.identity) as GameObject;
+                var snake = Instantiate(this.Snake, this.SnakesSpawn.transform.position, Quaternion.identity);
                 var snakeMovementController = snake.GetComponent<EnemySnakeMovementController>();
                 // Spawned snakes must be woken by hand or they stay inactive.
                 snakeMovementController.Awaked = true;

@@ -121,7 +121,7 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E4BOSS_Head
             Attacking();
             switch (rand)
             {
-                case (int)(AttackTypes.Idle):
+                case (int)AttackTypes.Idle:
                     StartCoroutine(this.IdleTime());
                     // Start time for the PingPong, taken when the Idle attack starts.
                     movingStartTime = Time.time;
