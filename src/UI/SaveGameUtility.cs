@@ -152,13 +152,13 @@ namespace Assets.BelnoFen.Scripts.UI
 
         private static string GetSaveFilePath(int sloId)
         {
-            return Path.Combine(GameEngine.Common.Helpers.PathHelper.GetAbsolutePathAtDynamicData("Saves"), string.Format("GameSave{0}.sav", sloId));
+            return Path.Combine(PathHelper.GetAbsolutePathAtDynamicData("Saves"), string.Format("GameSave{0}.sav", sloId));
         }
 
         private static string GetGameModsSaveRecordPath()
         {
             // All slots share one records file, so speedrun and boss-rush data apply across saves.
-            return Path.Combine(GameEngine.Common.Helpers.PathHelper.GetAbsolutePathAtDynamicData("Saves"), string.Format("records.rcd"));
+            return Path.Combine(PathHelper.GetAbsolutePathAtDynamicData("Saves"), "records.rcd");
         }
     }
 }

@@ -290,8 +290,7 @@ namespace Assets.BelnoFen.Scripts.Models.Player
                 }
             }
 
-            float starveDamage = SoloStarveDamage;
-            DataObject.TakeDamage(starveDamage);
+            DataObject.TakeDamage(SoloStarveDamage);
         }
 
         protected IEnumerator EnableControll(float timer)

@@ -4,10 +4,6 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses
 {
     public class BossModel : EnemyModel
     {
-        public BossModel()
-        {
-        }
-
         public void ResetTrigger(string name)
         {
             // Clears a trigger not yet consumed, so no transition fires from it later.

@@ -132,7 +132,7 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E2BOSS_FIsh
             for (var i = 0; i < this.eggsCount; i++)
             {
                 yield return new WaitForSeconds(Random.Range(0.5f, 1.2f));
-                var egg = Instantiate(this.FishEgg, this.FishEggsSpawn.transform.position, Quaternion.identity);
+                Instantiate(this.FishEgg, this.FishEggsSpawn.transform.position, Quaternion.identity);
                 AudioSystem.PlaySound(SoundMonster.polyp_shoot);
             }
         }

@@ -114,8 +114,7 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E3BOSS_Snake
             // Every attack begins with the tail snapped back to its lowered position, whatever the
             // previous attack left it at.
             this.Tale.transform.position = this.taleDownPosition;
-            var rand = 0;
-            rand = this.RollAttackType();
+            var rand = this.RollAttackType();
             this.currentAttack = rand;
             switch (rand)
             {

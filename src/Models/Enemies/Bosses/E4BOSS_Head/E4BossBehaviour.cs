@@ -114,8 +114,7 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E4BOSS_Head
             this.attackTargetPosition = this.attackStartPosition == this.leftPosition
                 ? this.rightPosition
                 : this.leftPosition;
-            int rand = 0;
-            rand = this.RollAttackType();
+            int rand = this.RollAttackType();
             this.currentAttack = rand;
 
             Attacking();
