@@ -174,24 +174,24 @@ namespace Assets.BelnoFen.Scripts.UI
 				? GameSessionModel.PlayerModel
 				: GameSessionModel.MountModel;
 
-			GameObject obj = Weapons[(int)weapon].gameObject;
+			GameObject weaponPrefab = Weapons[(int)weapon].gameObject;
 			// The copy is created at (-100, -100), away from the play area, and then handed to
 			// CollectWeapon.
-			GameObject prefab = Instantiate(obj, new Vector3(-100.0f, -100.0f), Quaternion.identity);
+			GameObject weaponObject = Instantiate(weaponPrefab, new Vector3(-100.0f, -100.0f), Quaternion.identity);
 
-			if (!prefab)
+			if (!weaponObject)
 			{
 				return;
 			}
 
-			BaseWeaponModel firstRock = prefab.GetComponent<BaseWeaponModel>();
+			BaseWeaponModel weaponModel = weaponObject.GetComponent<BaseWeaponModel>();
 
-			if (firstRock == null)
+			if (weaponModel == null)
 			{
 				return;
 			}
 
-			playerModel.CollectWeapon(firstRock);
+			playerModel.CollectWeapon(weaponModel);
 		}
 
 		/// <summary>

@@ -129,20 +129,20 @@ namespace Assets.BelnoFen.Scripts.UI
 			}
 
 			// A ridden mount takes the restored state in place of the player.
-			PlayerModel mount = GameSessionModel.MountModel ?? GameSessionModel.PlayerModel;
+			PlayerModel model = GameSessionModel.MountModel ?? GameSessionModel.PlayerModel;
 			bool restoreOnly = Application.loadedLevelName == "Shop";
 
 			if (!restoreOnly)
 			{
 				// The parent is moved, not the model, because the model sits at its parent's local
 				// origin.
-				mount.transform.parent.position = comeBackData.Position;
+				model.transform.parent.position = comeBackData.Position;
 				Global.Logger.Write("Transferring player to pre-shop position: " + comeBackData.Position);
 				GameSessionModel.ComeBackFromShopData = null;
 			}
 
-			mount.DataObject.Health = comeBackData.DataObjectToRestore.Health;
-			mount.DataObject.Energy = comeBackData.DataObjectToRestore.Energy;
+			model.DataObject.Health = comeBackData.DataObjectToRestore.Health;
+			model.DataObject.Energy = comeBackData.DataObjectToRestore.Energy;
 		}
 	}
 }

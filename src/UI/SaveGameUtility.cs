@@ -150,9 +150,9 @@ namespace Assets.BelnoFen.Scripts.UI
             SaveLoadGameObserver.SaveGameModsData(GetGameModsSaveRecordPath());
         }
 
-        private static string GetSaveFilePath(int sloId)
+        private static string GetSaveFilePath(int slotId)
         {
-            return Path.Combine(PathHelper.GetAbsolutePathAtDynamicData("Saves"), string.Format("GameSave{0}.sav", sloId));
+            return Path.Combine(PathHelper.GetAbsolutePathAtDynamicData("Saves"), string.Format("GameSave{0}.sav", slotId));
         }
 
         private static string GetGameModsSaveRecordPath()

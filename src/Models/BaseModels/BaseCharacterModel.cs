@@ -34,7 +34,7 @@ namespace Assets.BelnoFen.Scripts.Models.BaseModels
         /// Leaving a contact that lies below the character (the ground or a platform it stood on)
         /// drops it down off that platform: it is no longer grounded.
         /// </summary>
-        protected void DownThoughPlatform(Collision2D collision2D)
+        protected void DownThroughPlatform(Collision2D collision2D)
         {
             if (collision2D.gameObject.transform.position.y <= transform.position.y)
             {
@@ -46,7 +46,7 @@ namespace Assets.BelnoFen.Scripts.Models.BaseModels
         {
             IsCollidingWall = false;
 
-            DownThoughPlatform(collision2D);
+            DownThroughPlatform(collision2D);
         }
 
         protected virtual void Start()

@@ -189,7 +189,7 @@ namespace Assets.BelnoFen.Scripts.Models.Player
         {
             // Movement is restored after 0.5 s, but the 1.5 s immunity from Immortality outlasts
             // it.
-            StartCoroutine(EnableControll(0.5f));
+            StartCoroutine(EnableControl(0.5f));
             Immortality();
 
             StartCoroutine(blinkController.CharacterBlink());
@@ -203,10 +203,10 @@ namespace Assets.BelnoFen.Scripts.Models.Player
                 StopCoroutine(immortalityCoroutine);
             }
 
-            immortalityCoroutine = StartCoroutine(ImmortalityCoroutin(1.5f));
+            immortalityCoroutine = StartCoroutine(ImmortalityCoroutine(1.5f));
         }
 
-        public IEnumerator ImmortalityCoroutin(float timer)
+        public IEnumerator ImmortalityCoroutine(float timer)
         {
             // While Immortal is set, Starve does not show the death cloud; how damage itself
             // treats this flag is decided in the data object.
@@ -293,7 +293,7 @@ namespace Assets.BelnoFen.Scripts.Models.Player
             DataObject.TakeDamage(SoloStarveDamage);
         }
 
-        protected IEnumerator EnableControll(float timer)
+        protected IEnumerator EnableControl(float timer)
         {
             yield return new WaitForSeconds(timer);
 
@@ -304,7 +304,7 @@ namespace Assets.BelnoFen.Scripts.Models.Player
         {
             IsCollidingWall = false;
 
-            DownThoughPlatform(collision2D);
+            DownThroughPlatform(collision2D);
         }
 
         protected virtual void OnEnable()

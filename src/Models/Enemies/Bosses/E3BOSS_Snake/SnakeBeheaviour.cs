@@ -45,7 +45,7 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E3BOSS_Snake
         private bool windPush = false;
         private float playerOriginSpeed;
         private PlayerModel player;
-        private Rigidbody2D playeRigidbody2D;
+        private Rigidbody2D playerRigidbody2D;
         private bool taleAim;
         private Vector3 taleTarget;
         private int currentAttack;
@@ -161,7 +161,7 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E3BOSS_Snake
         {
             // The mount is targeted when the player is riding, otherwise the player on foot.
             this.player = GameSessionModel.MountModel ?? GameSessionModel.PlayerModel;
-            this.playeRigidbody2D = player.MovementController.PlayerRigidbody2D;
+            this.playerRigidbody2D = player.MovementController.PlayerRigidbody2D;
             // Keeps the speed before the wind changes it, so it can be restored when the blast
             // ends.
             this.playerOriginSpeed = player.MovementController.MovementSpeed;
@@ -175,7 +175,7 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E3BOSS_Snake
             if (!this.windPush) return;
             // A player standing still is pushed left; a moving player is slowed instead, which the
             // force does not do.
-            if (this.playeRigidbody2D.velocity.x == 0)
+            if (this.playerRigidbody2D.velocity.x == 0)
             {
                 // Force of -10000 along x, applied every physics step while the wind blows.
                 this.player.MovementController.PlayerRigidbody2D.AddForce(new Vector2(-10, 0) * 1000);

@@ -24,7 +24,7 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E4BOSS_Head
         private Vector3 rightPosition = new Vector2(47, 20);
         private float attackPositionY = 15.5f;
         private Vector3 bending = new Vector3(0, 2);
-        private float traveTime = 10f;
+        private float travelTime = 10f;
         private float speed = 0.3f;
         private float movingStartTime;
 
@@ -184,7 +184,7 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E4BOSS_Head
         }
 
 
-        private IEnumerator MoveWaveConatiner(Vector3 target, float speed)
+        private IEnumerator MoveWaveContainer(Vector3 target, float speed)
         {
             while (Vector3.Distance(this.WaveContainer.transform.position, target) > 0)
             {
@@ -210,9 +210,9 @@ namespace Assets.BelnoFen.Scripts.Models.Enemies.Bosses.E4BOSS_Head
 
         private IEnumerator SwampWaveAttack()
         {
-            StartCoroutine(this.MoveWaveConatiner(this.waveContEndPosition, 10));
+            StartCoroutine(this.MoveWaveContainer(this.waveContEndPosition, 10));
             yield return new WaitForSeconds(7f);
-            StartCoroutine(this.MoveWaveConatiner(this.waveContStartPosition, 20));
+            StartCoroutine(this.MoveWaveContainer(this.waveContStartPosition, 20));
             // Completion is called right away, before the wave finishes lowering, so the head may
             // start its next move while the wave is still sinking.
             this.AttackIsCompleted();
