@@ -3,7 +3,6 @@ namespace Assets.BelnoFen.Scripts.SceneManagers.Shop
     using Assets.BelnoFen.GameEngine.Common.Unity.MonoBehaviours;
     using Assets.BelnoFen.Scripts.Camera;
     using Assets.BelnoFen.Scripts.DataObjects.CharacterObjects;
-    using Assets.BelnoFen.Scripts.Models.Player;
     using Assets.BelnoFen.Scripts.UI;
 
     using UnityEngine;
